@@ -10,9 +10,9 @@ internal sealed class SeparatorStopAnalyzer : Lucene.Net.Analysis.Analyzer
 {
 	private readonly char delimiter;
 	private readonly bool caseSensitive;
-	private readonly Lucene.Net.Util.Version version;
+	private readonly Lucene.Net.Util.LuceneVersion version;
 
-	public SeparatorStopAnalyzer(char delimiter, bool caseSensitive = false, Lucene.Net.Util.Version version = Lucene.Net.Util.Version.LUCENE_30)
+	public SeparatorStopAnalyzer(char delimiter, bool caseSensitive = false, Lucene.Net.Util.LuceneVersion version = Lucene.Net.Util.LuceneVersion.LUCENE_30)
 	{
 		// Control characters are rejected as delimiters.
 		if (char.IsControl(delimiter))
@@ -25,33 +25,34 @@ internal sealed class SeparatorStopAnalyzer : Lucene.Net.Analysis.Analyzer
 		this.version = version;
 	}
 
-	public override Lucene.Net.Analysis.TokenStream TokenStream(string fieldName, System.IO.TextReader reader)
+	protected override Lucene.Net.Analysis.TokenStreamComponents CreateComponents(string fieldName, System.IO.TextReader reader)
 	{
+		Lucene.Net.Analysis.Tokenizer source = null;
 		Lucene.Net.Analysis.TokenStream ret = null;
 
 		if (caseSensitive)
 		{
 			// The case-sensitive path splits only on the delimiter, with no lowercasing and no
 			// stop-word removal.
-			ret = new CharTokenizer(reader, delimiter);
+			ret = source = new CharTokenizer(reader, delimiter);
 		}
 		else
 		{
-			var delimiters = new HashSet<string>();
+			var delimiters = new Lucene.Net.Analysis.Util.CharArraySet(version, 1, false);
 			delimiters.Add(delimiter + "");
 
-			ret = new Lucene.Net.Analysis.Standard.StandardTokenizer(version, reader);
-			ret = new Lucene.Net.Analysis.Standard.StandardFilter(ret);
-			ret = new Lucene.Net.Analysis.LowerCaseFilter(ret);
+			ret = source = new Lucene.Net.Analysis.Standard.StandardTokenizer(version, reader);
+			ret = new Lucene.Net.Analysis.Standard.StandardFilter(version, ret);
+			ret = new Lucene.Net.Analysis.Core.LowerCaseFilter(version, ret);
 			// Stop words are matched after lowercasing, so capitalized forms of common English
 			// words are dropped too.
-			ret = new Lucene.Net.Analysis.StopFilter(false, ret, Lucene.Net.Analysis.StopAnalyzer.ENGLISH_STOP_WORDS_SET);
+			ret = new Lucene.Net.Analysis.Core.StopFilter(version, ret, Lucene.Net.Analysis.Core.StopAnalyzer.ENGLISH_STOP_WORDS_SET);
 			// Drops any token that is exactly the delimiter. The tokenizer splits on its own
 			// rules, not on the delimiter.
-			ret = new Lucene.Net.Analysis.StopFilter(false, ret, delimiters);
+			ret = new Lucene.Net.Analysis.Core.StopFilter(version, ret, delimiters);
 		}
 
-		return ret;
+		return new Lucene.Net.Analysis.TokenStreamComponents(source, ret);
 	}
 }
 
@@ -127,7 +128,7 @@ internal sealed class DateTimeFormatConverter : TypeConverter
 	}
 }
 
-internal static class AttributeExtensions
+internal static class AttributeHelpers
 {
 	public static T GetSingleAttribute<T>(this System.Reflection.MemberInfo member, bool inherit)
 	{
@@ -139,6 +140,11 @@ internal static class AttributeExtensions
 	public static T[] GetAttributes<T>(this System.Reflection.MemberInfo member, bool inherit)
 	{
 		return member.GetCustomAttributes(typeof(T), inherit).Cast<T>().ToArray();
+	}
+
+	public static bool Any<T>(object[] attributes)
+	{
+		return attributes.OfType<T>().Any();
 	}
 }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using RENBENEX.Common.Encryption.Combined;
-using RENBENEX.Common.Encryption.Symmetric;
 using RENBENEX.Common.Encryption.X509;
 using Newtonsoft.Json;
 using System.Security.Cryptography.X509Certificates;

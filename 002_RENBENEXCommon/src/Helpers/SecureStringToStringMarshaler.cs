@@ -111,10 +111,10 @@ namespace RENBENEX.Common.Helpers
 
                 // Execute this block of code with guaranteed cleanup
                 //  while copying the secure string data into the pinned string.
-                RuntimeHelpers.ExecuteCodeWithGuaranteedCleanup((object result) =>
+                try
                 {
                     // The BSTR is produced in a finally block so the pointer is assigned before
-                    // any abort, and the cleanup delegate can then free it.
+                    // any abort, and the cleanup block can then free it.
                     RuntimeHelpers.PrepareConstrainedRegions();
 
                     try
@@ -139,8 +139,8 @@ namespace RENBENEX.Common.Helpers
                         // loop never goes past either buffer.
                         pinnedChars[i] = chars[i];
                     }
-                },
-                (userData, wasException) =>
+                }
+                finally
                 {
                     // If an unmanaged string was allocated, zero and free it.
                     if (bStrPointer != IntPtr.Zero)
@@ -149,7 +149,7 @@ namespace RENBENEX.Common.Helpers
                         // text is left only in the pinned managed string.
                         System.Runtime.InteropServices.Marshal.ZeroFreeBSTR(bStrPointer);
                     }
-                }, null);
+                }
             }
         }
 

@@ -316,7 +316,7 @@ namespace RENBENEX.Common.Encryption.Combined
             encryptedData = null;
             using (RijndaelEncryption rijndael = new RijndaelEncryption(encryptionPassword, encryptionKey))
             {
-                encryptedData = await rijndael.EncryptStringAsync(sourceString);
+                encryptedData = await rijndael.EncryptStringAsync(sourceString, encoding);
             }
             // Encrypt the data into a JSON formatted string, then convert that string into a byte array.
             // Once complete, the byte array is returned as the encrypted data.

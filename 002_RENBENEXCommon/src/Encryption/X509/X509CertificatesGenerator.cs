@@ -64,8 +64,8 @@ namespace RENBENEX.Common.Encryption.X509
 
             var certificate = new X509Certificate2(Org.BouncyCastle.Security.DotNetUtilities.ToX509Certificate(newCert));
             // The BouncyCastle key cannot be attached directly, so it is copied into a CSP key
-            // before being set as PrivateKey.
-            certificate.PrivateKey = GeneratePrivateKey(keyPair.Private as Org.BouncyCastle.Crypto.Parameters.RsaPrivateCrtKeyParameters);
+            // and joined to a copy of the certificate with CopyWithPrivateKey.
+            certificate = certificate.CopyWithPrivateKey((RSA)GeneratePrivateKey(keyPair.Private as Org.BouncyCastle.Crypto.Parameters.RsaPrivateCrtKeyParameters));
 
             return certificate;
         }
@@ -106,7 +106,7 @@ namespace RENBENEX.Common.Encryption.X509
             Org.BouncyCastle.X509.X509Certificate newCert = await Task.Run(() => certGen.Generate(keyPair.Private, new Org.BouncyCastle.Security.SecureRandom()));
 
             var certificate = new X509Certificate2(Org.BouncyCastle.Security.DotNetUtilities.ToX509Certificate(newCert));
-            certificate.PrivateKey = GeneratePrivateKey(keyPair.Private as Org.BouncyCastle.Crypto.Parameters.RsaPrivateCrtKeyParameters);
+            certificate = certificate.CopyWithPrivateKey((RSA)GeneratePrivateKey(keyPair.Private as Org.BouncyCastle.Crypto.Parameters.RsaPrivateCrtKeyParameters));
 
             return certificate;
         }
