@@ -1,5 +1,7 @@
 namespace RENBENEX.Client.WebService
 {
+	using RENBENEX.Client.Data;
+
 	/// <summary>
 	/// Wire shape of an activation returned by the service. The contract name and namespace must
 	/// match the service's contract exactly, or the serializer stops matching the service's data to
