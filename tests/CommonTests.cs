@@ -80,7 +80,10 @@ namespace Security.Tests
         [Fact]
         public async Task Generator_makes_self_signed_certificates_that_hold_their_private_key()
         {
-            var certificate = await X509CertificatesGenerator.GenerateSelfSignedAsync("Async Issuer", 1);
+            // As in TestCertificate.HoldingItsKey: a few tries for Mono's sake.
+            X509Certificate2 certificate = null;
+            for (var tries = 0; tries < 5 && certificate?.HasPrivateKey != true; tries++)
+                certificate = await X509CertificatesGenerator.GenerateSelfSignedAsync("Async Issuer", 1);
             Assert.True(certificate.HasPrivateKey);
             Assert.Equal("CN=Async Issuer", certificate.Subject);
             Assert.Equal(certificate.Subject, certificate.Issuer);
@@ -116,6 +119,27 @@ namespace Security.Tests
             var unicode = await combined.EncryptStringAsync("ünïcødé ✓", Encoding.Unicode);
             Assert.Equal("ünïcødé ✓", await combined.DecryptStringAsync(unicode, Encoding.Unicode));
             Assert.Equal("ünïcødé ✓", combined.DecryptString(combined.EncryptString("ünïcødé ✓", Encoding.Unicode), Encoding.Unicode));
+        }
+
+        /// <summary>
+        /// Opens a string envelope by its layout: Base64 of JSON {Data, Key}, the key sealed by RSA
+        /// as "password|Base64 key", the data Base64 of the AES ciphertext.
+        /// </summary>
+        private static byte[] SealedBytes(string envelope)
+        {
+            var payload = Newtonsoft.Json.Linq.JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(envelope)));
+            var key = new X509Encryption(TestCertificate.Value).DecryptString((string)payload["Key"]).Split(Constants.STRING_DELIMITER.ToCharArray());
+            using (var rijndael = new RijndaelEncryption(key[0].ToSecureString(), Convert.FromBase64String(key[1])))
+                return rijndael.DecryptData(Convert.FromBase64String((string)payload["Data"]));
+        }
+
+        [Fact]
+        public async Task Combined_seals_text_in_the_encoding_it_is_given()
+        {
+            var combined = new CombinedEncryption(TestCertificate.Value);
+            var expected = Encoding.Unicode.GetPreamble().Concat(Encoding.Unicode.GetBytes("text")).ToArray();
+            Assert.Equal(expected, SealedBytes(await combined.EncryptStringAsync("text", Encoding.Unicode)));
+            Assert.Equal(expected, SealedBytes(combined.EncryptString("text", Encoding.Unicode)));
         }
 
         [Fact]

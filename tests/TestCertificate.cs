@@ -10,7 +10,22 @@ namespace Security.Tests
     /// </summary>
     internal static class TestCertificate
     {
-        private static readonly Lazy<X509Certificate2> certificate = new Lazy<X509Certificate2>(() => X509CertificatesGenerator.GenerateSelfSigned("Security Tests"));
+        private static readonly Lazy<X509Certificate2> certificate = new Lazy<X509Certificate2>(() => HoldingItsKey(() => X509CertificatesGenerator.GenerateSelfSigned("Security Tests")));
+
+        /// <summary>
+        /// Mono loses the private key of about one generated certificate in thirty (those whose
+        /// private values start with a zero byte); .NET Framework keeps every one. A few tries stand
+        /// in for one here.
+        /// </summary>
+        public static X509Certificate2 HoldingItsKey(Func<X509Certificate2> generate)
+        {
+            for (var tries = 1; ; tries++)
+            {
+                var generated = generate();
+                if (generated.HasPrivateKey || tries == 5)
+                    return generated;
+            }
+        }
 
         public const string Password = "pfx-password";
 

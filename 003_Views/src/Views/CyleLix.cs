@@ -59,13 +59,12 @@ namespace Views
 			}
 			
 			set {
-				string name = Model.Name;
-				
-				// Set compares against a local copy, raises the change and only then writes the
-				// new value back into the model.
-				if (Set(ref name, value)) {
+				// The model takes the new value before the change is raised, so a handler reading
+				// Name sees it.
+				if (Model.Name != value) {
 					
-					Model.Name = name;
+					Model.Name = value;
+					RaisePropertyChanged("Name");
 				}
 			}
 		}
@@ -78,11 +77,10 @@ namespace Views
 			}
 			
 			set {
-				string path = Model.Path;
-				
-				if (Set(ref path, value)) {
+				if (Model.Path != value) {
 					
-					Model.Path = path;
+					Model.Path = value;
+					RaisePropertyChanged("Path");
 					// Raises the change for DisplayPath whenever Path changes.
 					RaisePropertyChanged("DisplayPath");
 				}

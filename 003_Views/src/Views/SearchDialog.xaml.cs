@@ -80,6 +80,15 @@ namespace Views
 			ViewModel.cr();
 			ViewModel.SearchCommand.Execute(ViewModel.Session.SearchText);
 		}
+		
+		private void
+		SearchBox_KeyDown(object sender, KeyEventArgs e)
+		{
+			// Enter searches for the text in the box.
+			if (e.Key == Key.Enter) {
+				RunSearch();
+			}
+		}
 	}
 
 
