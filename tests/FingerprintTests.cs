@@ -11,7 +11,6 @@ namespace Security.Tests
     /// Runs the fingerprint against firmware files of its own through the WMI stand-in
     /// (WMI_STUB_ROOT) and the Active Directory stand-in (ACTIVE_DIRECTORY_DOMAIN).
     /// </summary>
-    [Collection("Environment")]
     public class FingerprintTests : IDisposable
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "wmi-" + Guid.NewGuid().ToString("N"));
