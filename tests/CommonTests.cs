@@ -183,6 +183,8 @@ namespace Security.Tests
             var opened = await EncryptionHelper.DecryptAndDeserializeEncryptedObjectAsync<Sample>(TestCertificate.Pkcs12Base64, password, sealedObject);
             Assert.Equal("seat", opened.Name);
             Assert.Equal(3, opened.Count);
+            // A value equal to its default seals to an empty string, which reads back as that value.
+            Assert.Equal(0, await EncryptionHelper.DecryptAndDeserializeEncryptedObjectAsync<int>(TestCertificate.Pkcs12Base64, password, await EncryptionHelper.SerializeAndEncryptObjectAsync(TestCertificate.PublicBase64, 0)));
 
             var signature = Convert.ToBase64String(new X509Encryption(TestCertificate.Value).CalculateStringSignature("signed"));
             Assert.True(EncryptionHelper.CheckStringDataSignature(TestCertificate.PublicBase64, signature, "signed"));

@@ -114,8 +114,10 @@ internal static class Fingerprint
         {
             // Throws ActiveDirectoryObjectNotFoundException when the machine is not in a domain.
             // Other exceptions from this call are not caught and reach the caller.
-            var domain = Domain.GetComputerDomain();
-            return domain.Name;
+            using (var domain = Domain.GetComputerDomain())
+            {
+                return domain.Name;
+            }
         }
         catch (ActiveDirectoryObjectNotFoundException)
         {

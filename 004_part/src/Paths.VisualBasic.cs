@@ -172,12 +172,12 @@ internal sealed class DelimitedListConverter<T> : TypeConverter where T : new()
 
 	public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
 	{
-		return sourceType == typeof(ICollection<T>);
+		return sourceType == typeof(string);
 	}
 
 	public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
 	{
-		return destinationType == typeof(ICollection<T>);
+		return destinationType == typeof(string);
 	}
 
 	public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)

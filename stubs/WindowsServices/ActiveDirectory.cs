@@ -4,7 +4,7 @@
 // set, as Windows does for a machine outside a domain.
 namespace System.DirectoryServices.ActiveDirectory
 {
-    public class Domain
+    public class Domain : IDisposable
     {
         private Domain(string name)
         {
@@ -12,6 +12,11 @@ namespace System.DirectoryServices.ActiveDirectory
         }
 
         public string Name { get; }
+
+        // Holds no directory connection, so there is nothing to release.
+        public void Dispose()
+        {
+        }
 
         public static Domain GetComputerDomain()
         {

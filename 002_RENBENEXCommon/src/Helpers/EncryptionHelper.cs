@@ -155,7 +155,8 @@ namespace RENBENEX.Common.Helpers
                 throw new ArgumentNullException("objectToEncrypt");
 
             // For value types a null check never fires, so this catches the default value, such as
-            // 0 or false, and yields an empty string instead of ciphertext.
+            // 0 or false, and yields an empty string instead of ciphertext, which
+            // DecryptAndDeserializeEncryptedObjectAsync reads back as that default.
             if (objectToEncrypt.Equals(default(T)))
                 return string.Empty;
 
@@ -261,6 +262,11 @@ namespace RENBENEX.Common.Helpers
                 return default(T);
 
             var decryptedObjectJsonString = await encryption.DecryptStringAsync(encryptedObjectJsonString);
+
+            // An empty string is what SerializeAndEncryptObjectAsync gives for a value type equal
+            // to its default, so it reads back as that default.
+            if (decryptedObjectJsonString.Length == 0)
+                return default(T);
 
             // A JSON document that is just null deserializes to default(T) as well.
             var obj = JsonConvert.DeserializeObject<T>(decryptedObjectJsonString);

@@ -116,11 +116,11 @@ namespace RENBENEX.Common.Encryption.X509
         /// </summary>
         private static AsymmetricAlgorithm GeneratePrivateKey(Org.BouncyCastle.Crypto.Parameters.RsaPrivateCrtKeyParameters privateKeyValue)
         {
-            // Each call creates a new, uniquely named container in the machine key store, so keys
-            // from separate calls never share a container.
+            // No container name: each call gets a new key that is held in memory only, so nothing
+            // is left in the machine key store. CopyWithPrivateKey gives the certificate its own
+            // in-memory copy of it.
             var cspParams = new CspParameters
             {
-                KeyContainerName = Guid.NewGuid().ToString(),
                 KeyNumber = 1,
                 Flags = CspProviderFlags.UseMachineKeyStore
             };

@@ -175,7 +175,7 @@ namespace RENBENEX.Client.Data
 		}
 	}
 
-	[ DebuggerDisplay( "{Name} ({FeatureId})" ) ]
+	[ DebuggerDisplay( "{Name} ({FeatureCode})" ) ]
 	public class Feature : ICloneable
 	{
 		public Feature()
