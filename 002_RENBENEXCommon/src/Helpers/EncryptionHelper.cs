@@ -155,8 +155,7 @@ namespace RENBENEX.Common.Helpers
                 throw new ArgumentNullException("objectToEncrypt");
 
             // For value types a null check never fires, so this catches the default value, such as
-            // 0 or false, and yields an empty string instead of ciphertext, which
-            // DecryptAndDeserializeEncryptedObjectAsync reads back as that default.
+            // 0 or false, and yields an empty string instead of ciphertext.
             if (objectToEncrypt.Equals(default(T)))
                 return string.Empty;
 
